@@ -75,7 +75,7 @@ namespace IMS_v2.Tests
             Assert.Equal(data, plain.Skip(4).Take(data.Length));
 
             byte[] hidden = Packet.Package(data, "k3!");
-            Assert.NotEqual(data, hidden.Skip(4).Take(data.Length));
+            Assert.Equal((byte)(data[1] ^ '3'), hidden[5]);
             byte[] buffer = new byte[8192];
             hidden.CopyTo(buffer, 0);
             Assert.Equal(data, Packet.UnPackage(buffer, "k3!"));
