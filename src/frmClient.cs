@@ -75,12 +75,13 @@ namespace IMS_v2
 
         void btnConnect_Click(object sender, EventArgs e)
         {
+            int port = int.Parse(txtPort.Text);
             client.hash = string.Empty;
-            client.Connect(txtServer.Text, int.Parse(txtPort.Text));
+            client.Connect(txtServer.Text, port);
             if (Global.ClientOn)
             {
                 Settings.Default.LastServer = txtServer.Text;
-                Settings.Default.LastPort = int.Parse(txtPort.Text);
+                Settings.Default.LastPort = port;
                 Settings.Default.LastUsername = txtUsername.Text;
                 Settings.Default.Save();
                 new Thread(client.Main) { IsBackground = true }.Start();
