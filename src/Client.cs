@@ -69,11 +69,7 @@ namespace IMS_v2
                     {
                         if (stream.DataAvailable)
                         {
-                            Byte[] data = new System.Byte[8192];
-                            if (stream.Read(data, 0, data.Length - 1) > 0)
-                            {
-                                this.DataRecieved.Invoke(Packet.UnPackage(data,hash));
-                            }
+                            this.DataRecieved.Invoke(Packet.UnPackage(Packet.Read(stream),hash));
                         }
                     }
                     catch (Exception e)
@@ -81,6 +77,8 @@ namespace IMS_v2
                         if (client.Connected == false)
                         {
                             MessageBox.Show(e.Message+"\n Unrecoverable error, not aborting thread");
+                            client.Close();
+                            stream.Dispose();
                             Thread.CurrentThread.Abort();
                         }
                     }
@@ -108,7 +106,7 @@ namespace IMS_v2
                     try
                     {
                         Byte[] main = Packet.Package(Data,hash);
-                        stream.Write(main, 0, main.Length - 1);
+                        stream.Write(main, 0, main.Length);
                         stream.Flush();
                     }
                     catch (Exception)
@@ -143,7 +141,7 @@ namespace IMS_v2
             {
                 try
                 {
-                    this.client.Client.Disconnect(reuseSocket : false);
+                    this.client?.Client.Disconnect(reuseSocket : false);
                 }
                 catch (ObjectDisposedException) { }
                 Global.ClientOn = false;

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Text;
 
 namespace IMS_v2
@@ -6,11 +7,11 @@ namespace IMS_v2
     public static class Packet
     {
         /// <summary>
-        /// Packages data: its length, the data XORed with the hash, then one spare byte.
+        /// Packages data: its length, then the data XORed with the hash.
         /// </summary>
         public static byte[] Package(byte[] Data, string hash)
         {
-            byte[] main = new byte[Data.Length + 5];
+            byte[] main = new byte[Data.Length + 4];
             BitConverter.GetBytes(Data.Length).CopyTo(main, 0);
             Scramble(Data, hash).CopyTo(main, 4);
             return main;
@@ -24,6 +25,28 @@ namespace IMS_v2
             byte[] main = new byte[BitConverter.ToInt32(Data, 0)];
             Array.Copy(Data, 4, main, 0, main.Length);
             return Scramble(main, hash);
+        }
+
+        /// <summary>
+        /// Reads one whole package from the stream, its length first, however many reads it takes.
+        /// </summary>
+        public static byte[] Read(Stream stream)
+        {
+            byte[] main = new byte[4];
+            for (int read = 0; read < main.Length; )
+            {
+                int count = stream.Read(main, read, main.Length - read);
+                if (count == 0)
+                {
+                    throw new IOException("The connection closed within a package.");
+                }
+                read += count;
+                if (read == 4)
+                {
+                    Array.Resize(ref main, 4 + BitConverter.ToInt32(main, 0));
+                }
+            }
+            return main;
         }
 
         /// <summary>

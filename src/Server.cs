@@ -31,7 +31,7 @@ namespace IMS_v2
         public void Send(byte[] Data)
         {
             Byte[] main = Packet.Package(Data, hash);
-            client.GetStream().Write(main, 0, main.Length - 1);
+            client.GetStream().Write(main, 0, main.Length);
         }
     }
 
@@ -85,9 +85,7 @@ namespace IMS_v2
                         NetworkStream stream = sender.client.GetStream();
                         if (stream.DataAvailable)
                         {
-                            Byte[] data = new Byte[8192];
-                            stream.Read(data, 0, data.Length - 1);
-                            data = Packet.UnPackage(data, sender.hash);
+                            Byte[] data = Packet.UnPackage(Packet.Read(stream), sender.hash);
                             if (Encoding.UTF8.GetString(data) == "<disconect>")
                             {
                                 clients.Remove(sender);

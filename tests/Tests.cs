@@ -48,14 +48,15 @@ namespace IMS_v2.Tests
             bob.btnConnect.PerformClick();
             Until(() => ann.client.hash != "" && bob.client.hash != "");
             Assert.NotEqual(ann.client.hash, bob.client.hash);
-            Assert.Contains("Connected to 127.0.0.1:2071", bob.txtLog.Text);
-            Assert.Contains("Client connected from 127.0.0.1:", ann.txtLog.Text);
 
             Say(ann, "hi");
-            Until(() => ann.txtLog.Text.Contains("Ann: hi") && bob.txtLog.Text.Contains("Ann: hi"));
             Assert.Equal("", ann.txtMessage.Text);
             Say(bob, "yo");
-            Until(() => ann.txtLog.Text.Contains("Bob: yo") && bob.txtLog.Text.Contains("Bob: yo"));
+            Say(bob, "ok");
+            string all = string.Join(Environment.NewLine, "Ann: hi", "Bob: yo", "Bob: ok");
+            Until(() => ann.txtLog.Text.Contains(all) && bob.txtLog.Text.Contains(all));
+            Assert.Contains("Connected to 127.0.0.1:2071", bob.txtLog.Text);
+            Assert.Contains("Client connected from 127.0.0.1:", ann.txtLog.Text);
 
             bob.btnDisconnect.PerformClick();
             Until(() => bob.txtLog.Text.Contains("Disconnected") && ann.server.clients.Count == 1);
@@ -70,7 +71,7 @@ namespace IMS_v2.Tests
         {
             byte[] data = Encoding.UTF8.GetBytes("Ann: hi");
             byte[] plain = Packet.Package(data, "");
-            Assert.Equal(data.Length + 5, plain.Length);
+            Assert.Equal(data.Length + 4, plain.Length);
             Assert.Equal(data.Length, BitConverter.ToInt32(plain, 0));
             Assert.Equal(data, plain.Skip(4).Take(data.Length));
 
