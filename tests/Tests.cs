@@ -77,10 +77,8 @@ namespace IMS_v2.Tests
 
             byte[] hidden = Packet.Package(data, "k3!");
             Assert.Equal((byte)(data[1] ^ '3'), hidden[5]);
-            byte[] buffer = new byte[8192];
-            hidden.CopyTo(buffer, 0);
-            Assert.Equal(data, Packet.UnPackage(buffer, "k3!"));
-            Assert.NotEqual(data, Packet.UnPackage(buffer, "other"));
+            Assert.Equal(data, Packet.UnPackage(hidden, "k3!"));
+            Assert.NotEqual(data, Packet.UnPackage(hidden, "other"));
         }
 
         [Fact]
