@@ -49,7 +49,7 @@ namespace IMS_v2
                 }
                 else
                 {
-                    MessageBox.Show(string.Format("{0}:{1}", (int)e.ErrorCode, e.Message));
+                    MessageBox.Show(string.Format("{0}:{1}", e.ErrorCode, e.Message));
                 }
                 Global.ClientOn = false;
             }
