@@ -43,9 +43,8 @@ namespace IMS_v2
                 }
                 Keyin[i] = (byte)(sum / times);
             }
-            string key = BitConverter.ToString(
+            return BitConverter.ToString(
                    new SHA1CryptoServiceProvider().ComputeHash(Keyin)).Replace("-", "!").ToLower();
-            return key;
         }
     }
 }
